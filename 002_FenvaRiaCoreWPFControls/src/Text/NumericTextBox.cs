@@ -191,7 +191,7 @@ namespace FenvaRia.Core.WPF.Controls.Text
             {
                 // The typed text is inserted at the caret; this runs for digits and for a
                 // separator that was not at the end.
-                text = text.Substring(0, caretIndex) + e.Text + (caretIndex < Text.Length ? text.Substring(caretIndex) : string.Empty);
+                text = text.Substring(0, caretIndex) + e.Text + (caretIndex < text.Length ? text.Substring(caretIndex) : string.Empty);
                 caretIndex++;
             }
 
