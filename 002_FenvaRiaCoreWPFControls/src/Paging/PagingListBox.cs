@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows;
@@ -9,6 +10,57 @@ using FenvaRia.Core.WPF.ViewModels;
 
 namespace FenvaRia.Core.WPF.Controls.Paging
 {
+    /// <summary>
+    /// A list that shows one page of items at a time; the items of each page come from the
+    /// caller's RetrieveData handler, which runs on a worker thread.
+    /// </summary>
+    public partial class PagingListBox : IPagingControl
+    {
+        private readonly PagingListBoxViewModel mViewModel;
+
+        public PagingListBox()
+        {
+            InitializeComponent();
+            this.mViewModel = new PagingListBoxViewModel(this);
+            this.LayoutRoot.DataContext = this.mViewModel;
+            // The first page is requested on the UI thread, where the view model captures the
+            // scheduler that clears IsBusy after the load.
+            this.Loaded += (o, e) => this.mViewModel.RefreshData();
+        }
+
+        public event EventHandler<RetrieveDataEventArgs> RetrieveData;
+
+        public event SelectionChangedEventHandler SelectionChanged
+        {
+            add { this.PART_ListBox.SelectionChanged += value; }
+            remove { this.PART_ListBox.SelectionChanged -= value; }
+        }
+
+        public IList SelectedItems
+        {
+            get { return this.PART_ListBox.SelectedItems; }
+        }
+
+        public int CountPerPage
+        {
+            get { return this.mViewModel.CountPerPage; }
+            set
+            {
+                this.mViewModel.CountPerPage = value;
+                // Before the control is loaded, the first load picks the count up.
+                if (this.IsLoaded)
+                {
+                    this.mViewModel.RefreshData();
+                }
+            }
+        }
+
+        public void RaiseRetrieveData(int page, int count, IRetrieveDataCallback callback)
+        {
+            this.RetrieveData?.Invoke(this, new RetrieveDataEventArgs(callback) { Page = page, Count = count });
+        }
+    }
+
     /// <summary>
     /// Page numbers are 1-based in this model, but the page passed to RaiseRetrieveData is 0-based.
     /// </summary>
