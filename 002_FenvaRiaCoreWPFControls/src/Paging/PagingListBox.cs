@@ -124,7 +124,6 @@ namespace FenvaRia.Core.WPF.Controls.Paging
                 }
                 if (maxRange != this.mPage)
                 {
-                    this.mPage = maxRange;
                     SetProperty(ref this.mPage, maxRange);
                     this.RefreshData();
                 }
