@@ -260,6 +260,10 @@ namespace FenvaRia.Core.WPF.Controls.Paging
                 // This prompts WPF to re-evaluate the navigation commands' CanExecute now that
                 // IsBusy is false and PagesTotal may have changed.
                 CommandManager.InvalidateRequerySuggested();
+                // A handler that threw is rethrown on the UI thread, where the application's
+                // unhandled exception handling reports it.
+                if (t.IsFaulted)
+                    this.mParent.Dispatcher.BeginInvoke(new Action(() => t.GetAwaiter().GetResult()));
             }, uiScheduler);
         }
 
