@@ -113,18 +113,18 @@ namespace FenvaRia.Core.WPF.Controls.Paging
                 }
                 // The requested page is clamped to the range 1 to PagesTotal. For example, with
                 // PagesTotal = 3, setting 7 gives 3 and setting 0 gives 1.
-                int maxRange = value;
+                int clampedPage = value;
                 if (value > this.mPagesTotal)
                 {
-                    maxRange = this.mPagesTotal;
+                    clampedPage = this.mPagesTotal;
                 }
-                if (maxRange < mFirstPageIndex)
+                if (clampedPage < mFirstPageIndex)
                 {
-                    maxRange = mFirstPageIndex;
+                    clampedPage = mFirstPageIndex;
                 }
-                if (maxRange != this.mPage)
+                if (clampedPage != this.mPage)
                 {
-                    SetProperty(ref this.mPage, maxRange);
+                    SetProperty(ref this.mPage, clampedPage);
                     this.RefreshData();
                 }
 
