@@ -188,7 +188,7 @@ namespace FenvaRia.Core.WPF.Controls.Paging
             this.CountTotal = totalCount;
             // The page count is rounded up. For example, 45 items at 20 per page gives 3 pages. A
             // total of 0 gives 0 pages.
-            this.PagesTotal = (int)Math.Ceiling((double)totalCount / (double)this.mCountPerPage);
+            this.PagesTotal = (int)Math.Ceiling((double)totalCount / this.mCountPerPage);
         }
 
         private bool OnCanGoToPreviousPageCommandExecute(object obj)

@@ -153,8 +153,7 @@ namespace FenvaRia.Core.WPF.Controls.Tagging
             this.mIsPopupClosing = true;
             // The selection is committed only when the popup closes. Toggling checkboxes or
             // pressing Reset has no effect on SelectedTags until then.
-            string[] selectedTags = this.mViewModel.Tags.Where(c => c.IsChecked).Select(c => c.Text).ToArray();
-            this.SelectedTags = selectedTags;
+            this.SelectedTags = this.mViewModel.Tags.Where(c => c.IsChecked).Select(c => c.Text).ToArray();
             this.mIsPopupClosing = false;
         }
 

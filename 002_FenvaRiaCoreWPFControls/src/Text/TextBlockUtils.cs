@@ -55,8 +55,7 @@ namespace FenvaRia.Core.WPF.Controls.Text
             // Measuring with unlimited space gives the untrimmed width; if it is wider than the
             // actual width the text is cut.
             textBlock.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-            double textblockwidth = textBlock.DesiredSize.Width;
-            ToolTipService.SetToolTip(textBlock, textBlock.ActualWidth < textblockwidth ? textBlock.Text : null);
+            ToolTipService.SetToolTip(textBlock, textBlock.ActualWidth < textBlock.DesiredSize.Width ? textBlock.Text : null);
         }
     }
 }
